@@ -1,0 +1,8 @@
+namespace LORDATRA.NetExtension.Misc
+{
+    public interface IErrorSink
+    {
+        void Add(string error);
+    }
+
+}

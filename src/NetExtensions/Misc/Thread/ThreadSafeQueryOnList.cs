@@ -1,0 +1,74 @@
+using System;
+using System.Collections.Generic;
+using JetBrains.Annotations;
+
+namespace LORDATRA.NetExtension.Misc
+{
+    [PublicAPI]
+    public class ThreadSafeQueryOnList<T> : IThreadSafeQuery<T>
+    {
+        protected ReaderWriterLockableBag<List<T>> ItemsBag { get; } = new ReaderWriterLockableBagDefault<List<T>>();
+
+        public ThreadSafeQueryOnList()
+        {
+        }
+
+        public ThreadSafeQueryOnList(IEnumerable<T> source)
+        {
+            using var handle = ItemsBag.EnterWrite();
+
+            handle.Object.AddRange(source);
+        }
+
+        public TResult Execute<TResult>(Func<IReadOnlyCollection<T>, TResult> func)
+        {
+            return ItemsBag.ExecuteInReadMode(func);
+        }
+
+        public TResult Execute<TResult>(Func<IReadOnlyList<T>, TResult> func)
+        {
+            return ItemsBag.ExecuteInReadMode(func);
+        }
+
+        public void Execute(Action<IReadOnlyCollection<T>> handler)
+        {
+            using var handle = ItemsBag.EnterRead();
+
+            var list = handle.Object;
+
+            handler(list);
+        }
+
+        public void LockForRead(Action<IReadOnlyList<T>> handler)
+        {
+            using var handle = ItemsBag.EnterRead();
+
+            var list = handle.Object;
+
+            handler(list);
+        }
+
+        public void LockForWrite(Action<List<T>> handler)
+        {
+            using var handle = ItemsBag.EnterWrite();
+
+            var list = handle.Object;
+
+            handler(list);
+        }
+        
+        public TRes LockForWrite<TRes>(Func<List<T>, TRes> handler)
+        {
+            using var handle = ItemsBag.EnterWrite();
+
+            var list = handle.Object;
+
+            return handler(list);
+        }
+
+        public override string ToString()
+        {
+            return $"Count = {Execute(x => x.Count)}";
+        }
+    }
+}
