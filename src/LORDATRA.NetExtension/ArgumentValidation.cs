@@ -14,7 +14,7 @@ using System.Diagnostics;
 public static class ArgumentValidation {
     [MethodImpl(MethodImplOptions.AggressiveInlining)]
     [ContractAnnotation("argument:null=>halt")]
-    public static T NotNull<T>([NoEnumeration, ValidatedNotNull] [System.Diagnostics.CodeAnalysis.NotNull] T argument, [InvokerParameterName] string argumentName) where T : class {
+    public static T NotNull<T>([NoEnumeration, ValidatedNotNull] [System.Diagnostics.CodeAnalysis.NotNull] this T argument, [InvokerParameterName] string argumentName) where T : class {
         if (argument == null) {
             throw new ArgumentNullException(argumentName);
         }

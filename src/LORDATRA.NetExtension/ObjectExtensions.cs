@@ -120,8 +120,8 @@ namespace LORDATRA.NetExtension
         /// </summary>
         public static void CopyPropertiesTo<T>(this T srcObject, T dstObject)
         {
-            ArgumentValidation.NotNull(srcObject);
-            ArgumentValidation.NotNull(dstObject);
+            ArgumentValidation.NotNull(srcObject, nameof(srcObject));
+            ArgumentValidation.NotNull(dstObject, nameof(dstObject));
 
             var a = srcObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty).ToArray();
             var b = dstObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty).ToArray();

@@ -176,6 +176,17 @@ public partial class EnumeratedArray<TEnum, TValue>
         }
     }
 
+    /// <summary>
+    /// Resets every key to its default value: the one of the initialize function, if given.
+    /// </summary>
+    public void ResetToDefaults()
+    {
+        foreach (var key in _keys)
+        {
+            this[key] = _initializeFunc != null ? _initializeFunc(key) : default!;
+        }
+    }
+
     #endregion
 
     #region Implementation of IEnumerable<TValue>

@@ -427,7 +427,6 @@ namespace LORDATRA.NetExtension
 
 		[Pure]
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
-		[NoEnumeration]
 		public static int AssumeCount<T>
 		(
 			[NoEnumeration]
@@ -498,7 +497,6 @@ namespace LORDATRA.NetExtension
 			return true;
 		}
 		[Pure]
-		[NoEnumeration]
 		public static IEnumerable<T> GetCheckedOrdered<T, TKey>(this IEnumerable<T> sequence, Func<T, TKey> func) where TKey : IComparable
 		{
 			IComparable prevKey = null;
@@ -523,7 +521,6 @@ namespace LORDATRA.NetExtension
 			}
 		}
 		[Pure]
-		[NoEnumeration]
 		public static IEnumerable<T> GetCheckedDescOrdered<T, TKey>(this IEnumerable<T> sequence, Func<T, TKey> func) where TKey : IComparable
 		{
 			IComparable prevKey = null;
