@@ -24,6 +24,7 @@ namespace LORDATRA.NetExtension.Misc.Events
         protected virtual void OnExceptionInRaise(MethodInfo targetMethod, object targetReference, Exception e)
         {
             SendExceptionToUnhandledExceptionSink(e, targetReference, null);
+            EventExceptionSource.OnException(this, e);
         }
 
         private int IndexOfEntry(Delegate d)
