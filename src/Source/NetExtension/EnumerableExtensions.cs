@@ -579,7 +579,7 @@ namespace LORDATRA.NetExtension
 			var currentIndex = 0;
 			foreach (var par in sequence)
 			{
-				if ((par as object != null) && (comparer(par, maxValue) > 0 || maxIndex == -1))
+				if ((par as object != null) && (maxIndex == -1 || comparer(par, maxValue) > 0))
 				{
 					maxIndex = currentIndex;
 					maxValue = par;
@@ -613,7 +613,7 @@ namespace LORDATRA.NetExtension
 			var currentIndex = 0;
 			foreach (var par in sequence)
 			{
-				if ((par as object != null) && (comparer(par, minValue) < 0 || minIndex == -1))
+				if ((par as object != null) && (minIndex == -1 || comparer(par, minValue) < 0))
 				{
 					minIndex = currentIndex;
 					minValue = par;
@@ -1047,7 +1047,7 @@ namespace LORDATRA.NetExtension
 
 		public static IEnumerable<T> Distinct<T>(this IEnumerable<T> source, Func<T, T, bool> equalityComparer)
 		{
-			return source.Distinct(new DelegateEqualityComparer<T>(equalityComparer));
+			return source.Distinct(new DelegateEqualityComparer<T>(equalityComparer, _ => 0));
 		}
 
 		public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this IEnumerable<KeyValuePair<TKey, TValue>> me)
