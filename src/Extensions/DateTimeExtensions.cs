@@ -12,7 +12,7 @@ public static class DateTimeExtensions
 {
     public static long ToUnixTimeSeconds(this DateTime dateTime)
     {
-        return new DateTimeOffset(DateTime.SpecifyKind(dateTime, DateTimeKind.Utc)).ToUnixTimeSeconds();
+        return new DateTimeOffset(dateTime.Kind == DateTimeKind.Local ? dateTime : DateTime.SpecifyKind(dateTime, DateTimeKind.Utc)).ToUnixTimeSeconds();
     }
 
     public static T Convert<T>(this DateTime dateTime, Func<DateTime, T> func) => func(dateTime);

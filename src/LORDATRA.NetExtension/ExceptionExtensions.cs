@@ -17,6 +17,8 @@ namespace LORDATRA.NetExtension
 
         public static string? JoinExceptionMessages(this Exception? e, string joinSymbol = "; ")
         {
+            if (e == null) return null;
+
             List<string?> messages = [e.Message];
 
             Exception? inner = e.InnerException;

@@ -9,7 +9,7 @@ namespace LORDATRA.NetExtension
             string str = Convert.ToBase64String(guid.ToByteArray()).Substring(0, 22);
             if (replaceSpecialSymbols)
             {
-                str = str.ReplaceAll(new[] { '+', '/' }, '_');
+                str = str.Replace('+', '-').Replace('/', '_');
             }
 
             return str;

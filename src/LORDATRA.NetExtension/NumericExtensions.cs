@@ -92,12 +92,17 @@ namespace LORDATRA.NetExtension
 
         #region Checks
 
+        /// <summary>
+        /// The tolerance of the floating-point checks: differences up to it are rounding errors.
+        /// </summary>
+        private const double FloatingPointEpsilon = 1e-10;
+
         public static bool IsIntegral(this double d)
         {
             return (Math.Abs(d % 1)).IsFloatingPointZero();
         }
 
-        public static bool IsFloatingPointEqual(this double me, double aOther, double aEpsilon = double.Epsilon)
+        public static bool IsFloatingPointEqual(this double me, double aOther, double aEpsilon = FloatingPointEpsilon)
         {
             if (aOther == me)
                 return true;
@@ -110,13 +115,13 @@ namespace LORDATRA.NetExtension
             if (me == 0d)
                 return true;
 
-            return Math.Abs(me) <= double.Epsilon;
+            return Math.Abs(me) <= FloatingPointEpsilon;
         }
 
         public static int FloatingPointCompare(this double double1, double double2)
         {
             double returnValue = double1 - double2;
-            if (Math.Abs(returnValue) <= double.Epsilon)
+            if (Math.Abs(returnValue) <= FloatingPointEpsilon)
                 return 0;
 
             return returnValue > 0 ? 1 : -1;
@@ -189,7 +194,7 @@ namespace LORDATRA.NetExtension
 
         public static string ToStringWithFixedPoint(this double d, IFormatProvider? formatProvider, int maxPrecision = 15)
         {
-            return d.ToString("#." + new string('#', maxPrecision), formatProvider);
+            return d.ToString("0." + new string('#', maxPrecision), formatProvider);
         }
 
         public static string ToStringWithFixedPoint(this double d, int maxPrecision = 15)

@@ -131,6 +131,7 @@ namespace LORDATRA.NetExtension
                 var dst = b.FirstOrDefault(x => x.AssertNoNull().Name == src.Name);
                 if (dst == null) continue;
                 if (!dst.CanWrite) continue; // Check we can write to the property
+                if (!src.CanRead || src.GetIndexParameters().Length > 0) continue; // Check we can read the property without an index
 
                 if ((src.PropertyType != dst.PropertyType)) continue; // Check the source property type and destination are the same
 
@@ -148,7 +149,7 @@ namespace LORDATRA.NetExtension
             var parts = new List<string>();
             foreach (var p in obj.GetType().GetProperties())
             {
-                if (!p.CanRead) continue;
+                if (!p.CanRead || p.GetIndexParameters().Length > 0) continue;
 
                 var value = p.GetValue(obj);
                 var valueRepr = value?.ToString() ?? "<null>";

@@ -6,7 +6,7 @@ using System.Security.Permissions;
 
 [Serializable]
 public class UnexpectedValueException : NotSupportedException {
-    public UnexpectedValueException(Enum enumValue) : base($"Value '{enumValue}' of enumeration '{nameof(Enum)}' is not supported") {
+    public UnexpectedValueException(Enum enumValue) : base($"Value '{enumValue}' of enumeration '{enumValue.GetType().Name}' is not supported") {
     }
 
     [Obsolete(DiagnosticId = "SYSLIB0051")]

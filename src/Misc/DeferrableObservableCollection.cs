@@ -70,12 +70,12 @@ public sealed class DeferrableObservableCollection<T>
         public CommitSession(DeferrableObservableCollection<T> owner)
         {
             _owner = owner;
-            _owner._commitSessionCounter++;
+            Interlocked.Increment(ref _owner._commitSessionCounter);
         }
 
         public void Dispose()
         {
-            _owner._commitSessionCounter--;
+            Interlocked.Decrement(ref _owner._commitSessionCounter);
         }
     }
 
@@ -237,7 +237,10 @@ public sealed class DeferrableObservableCollection<T>
     /// </returns>
     public bool Contains(T item)
     {
-        return _data.Contains(item);
+        lock (_addingDataLock)
+        {
+            return _data.Contains(item);
+        }
     }
 
     /// <summary>

@@ -31,7 +31,7 @@ public class DelegateEqualityComparer<T>(
     /// </returns>
     public int GetHashCode(T? obj)
     {
-        return hashFunc?.Invoke(obj!) ?? obj!.GetHashCode();
+        return hashFunc?.Invoke(obj!) ?? 0;
     }
 
     /// <summary>

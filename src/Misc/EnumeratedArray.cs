@@ -111,7 +111,7 @@ public partial class EnumeratedArray<TEnum, TValue>
     /// <summary>
     /// Gets the count of the items in the collection.
     /// </summary>
-    public int Count => _array?.Length ?? _dictionary!.Count;
+    public int Count => _keys.Length;
 
     /// <summary>
     /// Gets or sets the item with the specified key.

@@ -173,6 +173,7 @@ public class CollectionTests
         reversed[Compact.C] = "c";
         Assert.Equal(new[] { "A", "B", "c" }, reversed);
         Assert.Equal(3, reversed.Count);
+        Assert.Equal(3, new EnumeratedArray<Compact, int>(key => (long)key * 2, null).Count);
         Assert.Equal(new[] { 0, 0, 0 }, new EnumeratedArray<Compact, int>());
     }
 

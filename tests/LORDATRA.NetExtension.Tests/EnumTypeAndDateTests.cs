@@ -101,6 +101,7 @@ public class EnumTypeAndDateTests
         Assert.Null(TypeHelper.GetTypeFromName("No.Such.Type"));
         Assert.Null(TypeHelper.GetTypeIfLoaded("No.Such.Type, No.Such.Assembly"));
         Assert.Equal(typeof(string), TypeHelper.GetTypeIfLoaded("System.String"));
+        Assert.Equal(typeof(TypeHelper), TypeHelper.GetTypeIfLoaded("LORDATRA.NetExtension.Helpers.TypeHelper, LORDATRA.NetExtension"));
     }
 
     [Fact]
@@ -112,6 +113,7 @@ public class EnumTypeAndDateTests
         Assert.False(ObjectEqualityHelper.IsSameValue(Color.Red, Level.High));
         Assert.True(ObjectEqualityHelper.IsSameValue("High", Level.High));
         Assert.False(ObjectEqualityHelper.IsSameValue(5, "6"));
+        Assert.False(ObjectEqualityHelper.IsSameValue(5, "abc"));
         Assert.False(ObjectEqualityHelper.IsSameValue(5, new object()));
     }
 

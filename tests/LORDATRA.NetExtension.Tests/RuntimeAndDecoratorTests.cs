@@ -82,6 +82,7 @@ public class RuntimeAndDecoratorTests
         Assert.True(Task.FromCanceled(new CancellationToken(true)).WaitForAnyResult(10));
         Assert.False(TaskHelper.RunSyncWithCancellation(() => { }, new CancellationToken(true)));
         Assert.Null(((Exception)null).SkipAggregateExceptions());
+        Assert.Null(((Exception)null).JoinExceptionMessages());
         Assert.Equal("a|b|c", new Exception("a", new Exception("b", new Exception("c"))).JoinExceptionMessages("|"));
     }
 

@@ -91,6 +91,7 @@ public class SequenceTests
         Assert.Equal(new[] { "a", "bb" }, new[] { "a", "b", "bb" }.Distinct(byLength));
         Assert.True(((System.Collections.IEqualityComparer)byLength).Equals("ab", "cd"));
         Assert.Equal(2, byLength.GetHashCode("xy"));
+        Assert.Single(new HashSet<string>(new[] { "a", "A" }, new DelegateEqualityComparer<string>((x, y) => string.Equals(x, y, StringComparison.OrdinalIgnoreCase))));
     }
 
     [Fact]
@@ -226,6 +227,7 @@ public class SequenceTests
         Assert.Equal(1, dictionary.GetOrAdd("a", () => 2, x => got = x));
         Assert.Equal(1, got);
         Assert.Equal(1, dictionary.Extract("a"));
+        Assert.Empty(dictionary);
         Assert.Equal(0, dictionary.Extract("z"));
 
         var seen = new List<string>();

@@ -101,6 +101,9 @@ public class StringsNumbersAndHashesTests
         Assert.False(2.5.IsIntegral());
         Assert.True(1.0.IsFloatingPointEqual(1.05, 0.1));
         Assert.False(1.0.IsFloatingPointEqual(1.0000001));
+        Assert.True((0.1 + 0.2).IsFloatingPointEqual(0.3));
+        Assert.True((0.1 + 0.2 - 0.3).IsFloatingPointZero());
+        Assert.Equal(0, (0.1 + 0.2).FloatingPointCompare(0.3));
         Assert.True(double.NaN.IsEqualIncludingNaN(double.NaN));
         Assert.False(double.NaN.IsEqualIncludingNaN(1.0));
         Assert.Equal(-1, 1.0.FloatingPointCompare(2.0));
@@ -126,6 +129,8 @@ public class StringsNumbersAndHashesTests
     public void Formatting_KeepsFixedPointForLargeAndSmallNumbers()
     {
         Assert.Equal("100000000000000000000", 1e20.ToStringWithFixedPoint(CultureInfo.InvariantCulture));
+        Assert.Equal("0", 0.0.ToStringWithFixedPoint(CultureInfo.InvariantCulture));
+        Assert.Equal("0.5", 0.5.ToStringWithFixedPoint(CultureInfo.InvariantCulture));
         Assert.Equal("0.001", 0.001.ToStringWithFixedPoint(3).Replace(CultureInfo.CurrentCulture.NumberFormat.NumberDecimalSeparator, "."));
         Assert.Equal("0", 0.0001.ToStringWithFixedPoint(3));
         Assert.Equal(3, 1.000m.GetDecimalPlaces());

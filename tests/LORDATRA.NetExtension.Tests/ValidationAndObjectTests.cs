@@ -113,6 +113,10 @@ public class ValidationAndObjectTests
         Assert.Equal((1, "a"), (dst.X, dst.Name));
         Assert.Equal("X=1, Name=a, Fixed=7", dst.DebugFormatProperties());
         Assert.Equal("Items=Count=2", new { Items = new List<int> { 1, 2 } }.DebugFormatProperties());
+        Assert.Equal("Capacity=4, Count=1", new List<int> { 1 }.DebugFormatProperties());
+        var listCopy = new List<int>();
+        new List<int> { 1 }.CopyPropertiesTo(listCopy);
+        Assert.Equal(4, listCopy.Capacity);
 
         Assert.True(5.IsBetweenInclusiveAnyOrder(10, 5));
         var array = new[] { 1, 2 };

@@ -40,10 +40,17 @@ public static class ObjectEqualityHelper
             var compareConverter = TypeDescriptor.GetConverter(compareTo.GetType());
             var valueConvertor = TypeDescriptor.GetConverter(value.GetType());
 
-            if (compareConverter.CanConvertFrom(value.GetType()))
-                value = compareConverter.ConvertFrom(value);
-            else if (valueConvertor.CanConvertFrom(compareTo.GetType()))
-                compareTo = valueConvertor.ConvertFrom(compareTo);
+            try
+            {
+                if (compareConverter.CanConvertFrom(value.GetType()))
+                    value = compareConverter.ConvertFrom(value);
+                else if (valueConvertor.CanConvertFrom(compareTo.GetType()))
+                    compareTo = valueConvertor.ConvertFrom(compareTo);
+            }
+            catch (Exception e) when (e is ArgumentException or FormatException or NotSupportedException)
+            {
+                return false; // a value that does not convert is not the same
+            }
         }
 
         if (value == null || compareTo == null) return false;

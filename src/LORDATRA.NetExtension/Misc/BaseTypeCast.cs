@@ -14,7 +14,7 @@ namespace LORDATRA.NetExtension.Misc
 
         public static IEnumerable<TBase?> Enumerate<T>(IEnumerable<T> enumerable) where T : TBase
         {
-            return enumerable.OfType<TBase>();
+            return enumerable.Cast<TBase>();
         }
     }
 }

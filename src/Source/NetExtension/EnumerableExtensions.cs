@@ -656,7 +656,7 @@ namespace LORDATRA.NetExtension
 				}
 				isFirst = false;
 			}
-			if (result == null)
+			if (isFirst)
 			{
 				throw new ArgumentException("Input collection is empty");
 			}
@@ -678,7 +678,7 @@ namespace LORDATRA.NetExtension
 				}
 				isFirst = false;
 			}
-			if (result == null)
+			if (isFirst)
 			{
 				throw new ArgumentException("Input collection is empty");
 			}
@@ -1047,7 +1047,7 @@ namespace LORDATRA.NetExtension
 
 		public static IEnumerable<T> Distinct<T>(this IEnumerable<T> source, Func<T, T, bool> equalityComparer)
 		{
-			return source.Distinct(new DelegateEqualityComparer<T>(equalityComparer, _ => 0));
+			return source.Distinct(new DelegateEqualityComparer<T>(equalityComparer));
 		}
 
 		public static Dictionary<TKey, TValue> ToDictionary<TKey, TValue>(this IEnumerable<KeyValuePair<TKey, TValue>> me)
@@ -1099,7 +1099,7 @@ namespace LORDATRA.NetExtension
 		[MethodImpl(MethodImplOptions.AggressiveInlining)]
 		public static TValue Extract<TKey, TValue>(this IDictionary<TKey, TValue> dictionary, TKey key)
 		{
-			if (dictionary.TryGetValue(key, out var r))
+			if (dictionary.Remove(key, out var r))
 				return r;
 			return default(TValue);
 		}

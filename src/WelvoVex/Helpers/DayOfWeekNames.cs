@@ -7,7 +7,7 @@ public class DayOfWeekNames(CultureInfo cultureInfo, bool isTitleCase)
 {
     private string Prepare(string value) => 
         isTitleCase 
-            ? CultureInfo.CurrentCulture.TextInfo.ToTitleCase(value) 
+            ? cultureInfo.TextInfo.ToTitleCase(value) 
             : value;
 
     public string Monday => Prepare(cultureInfo.DateTimeFormat.GetDayName(DayOfWeek.Monday));

@@ -6,7 +6,7 @@ public class MonthNames(CultureInfo cultureInfo, bool isTitleCase)
 {
     private string Prepare(string value) 
         => isTitleCase 
-            ? CultureInfo.CurrentCulture.TextInfo.ToTitleCase(value) 
+            ? cultureInfo.TextInfo.ToTitleCase(value) 
             : value;
 
     public string January => Prepare(cultureInfo.DateTimeFormat.GetMonthName(1));

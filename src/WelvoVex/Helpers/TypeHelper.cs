@@ -22,7 +22,7 @@ public static class TypeHelper
 
         foreach (System.Reflection.Assembly asm in assemblies)
         {
-            Type? type = asm.GetTypes().FirstOrDefault(x => x.AssemblyQualifiedName == typeName);
+            Type? type = asm.GetTypes().FirstOrDefault(x => x.FullName == parts[0].Trim());
 
             if (type != null) return type;
         }

@@ -33,7 +33,7 @@ namespace LORDATRA.NetExtension.Misc
 
         bool ICollection<T>.Contains(T item)
         {
-            return this.Any(x => x.Equals(item));
+            return this.Any(x => Equals(x, item));
         }
 
         void ICollection<T>.CopyTo(T[] array, int arrayIndex)
