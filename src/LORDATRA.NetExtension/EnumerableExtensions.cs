@@ -401,20 +401,20 @@ namespace LORDATRA.NetExtension
 				throw new ArgumentNullException("list");
 			if (comparer == null)
 				throw new ArgumentNullException("comparer");
-			var num1 = 0;
-			var num2 = list.Count - 1;
-			while (num1 <= num2)
+			var low = 0;
+			var high = list.Count - 1;
+			while (low <= high)
 			{
-				var index = num1 + (num2 - num1) / 2;
-				var num3 = comparer(value, list[index]);
-				if (num3 < 0)
-					num2 = index - 1;
-				else if (num3 > 0)
-					num1 = index + 1;
+				var index = low + (high - low) / 2;
+				var comparison = comparer(value, list[index]);
+				if (comparison < 0)
+					high = index - 1;
+				else if (comparison > 0)
+					low = index + 1;
 				else
 					return index;
 			}
-			return ~num1;
+			return ~low;
 		}
 
 		/// <summary>
@@ -855,11 +855,11 @@ namespace LORDATRA.NetExtension
 				{
 					throw new ArgumentException("Collection cannot contain nullable keys", nameof(list));
 				}
-				if (!list2.TryGetValue(it.Key, out var key))
+				if (!list2.TryGetValue(it.Key, out var value2))
 				{
 					return false;
 				}
-				if (!comparer.Equals(it.Value, key))
+				if (!comparer.Equals(it.Value, value2))
 				{
 					return false;
 				}
@@ -1106,15 +1106,15 @@ namespace LORDATRA.NetExtension
 
 		public static HashSet<T> IntersectBy<T>(this HashSet<T> me, IEnumerable<T> with)
 		{
-			var _ = new HashSet<T>();
+			var result = new HashSet<T>();
 			foreach(var it in with)
 			{
 				if(me.Contains(it))
 				{
-					_.Add(it);
+					result.Add(it);
 				}
 			}
-			return _;
+			return result;
 		}
 	}
 }

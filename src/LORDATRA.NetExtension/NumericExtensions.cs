@@ -120,11 +120,11 @@ namespace LORDATRA.NetExtension
 
         public static int FloatingPointCompare(this double double1, double double2)
         {
-            double returnValue = double1 - double2;
-            if (Math.Abs(returnValue) <= FloatingPointEpsilon)
+            double difference = double1 - double2;
+            if (Math.Abs(difference) <= FloatingPointEpsilon)
                 return 0;
 
-            return returnValue > 0 ? 1 : -1;
+            return difference > 0 ? 1 : -1;
         }
 
         public static bool IsNaN(this double d)

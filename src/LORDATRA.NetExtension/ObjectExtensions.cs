@@ -123,12 +123,12 @@ namespace LORDATRA.NetExtension
             ArgumentValidation.NotNull(srcObject, nameof(srcObject));
             ArgumentValidation.NotNull(dstObject, nameof(dstObject));
 
-            var a = srcObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty).ToArray();
-            var b = dstObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty).ToArray();
+            var srcProperties = srcObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty).ToArray();
+            var dstProperties = dstObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty).ToArray();
 
-            foreach (var src in a)
+            foreach (var src in srcProperties)
             {
-                var dst = b.FirstOrDefault(x => x.AssertNoNull().Name == src.Name);
+                var dst = dstProperties.FirstOrDefault(x => x.AssertNoNull().Name == src.Name);
                 if (dst == null) continue;
                 if (!dst.CanWrite) continue; // Check we can write to the property
                 if (!src.CanRead || src.GetIndexParameters().Length > 0) continue; // Check we can read the property without an index

@@ -36,20 +36,20 @@ public static class MathHelper
     public static void LinearRegression(IReadOnlyList<double> xValues, IReadOnlyList<double> yValues, out double a, out double b)
     {
         int n = xValues.Count;
-        double sumOfXSquares = 0, comp1 = 0, comp2 = 0, comp4 = 0;
+        double sumOfXY = 0, sumOfX = 0, sumOfY = 0, sumOfXSquares = 0;
 
         for (int i = 0; i < xValues.Count; ++i)
         {
             double x = xValues[i];
             double y = yValues[i];
 
-            sumOfXSquares += x * y;
-            comp1 += x;
-            comp2 += y;
-            comp4 += Math.Pow(x, 2);
+            sumOfXY += x * y;
+            sumOfX += x;
+            sumOfY += y;
+            sumOfXSquares += Math.Pow(x, 2);
         }
 
-        a = (n * sumOfXSquares - comp1 * comp2) / (n * comp4 - Math.Pow(comp1, 2));
-        b = (comp2 - (a * comp1)) / n;
+        a = (n * sumOfXY - sumOfX * sumOfY) / (n * sumOfXSquares - Math.Pow(sumOfX, 2));
+        b = (sumOfY - (a * sumOfX)) / n;
     }
 }

@@ -38,14 +38,14 @@ public static class ObjectEqualityHelper
         if (value.GetType() != compareTo.GetType())
         {
             var compareConverter = TypeDescriptor.GetConverter(compareTo.GetType());
-            var valueConvertor = TypeDescriptor.GetConverter(value.GetType());
+            var valueConverter = TypeDescriptor.GetConverter(value.GetType());
 
             try
             {
                 if (compareConverter.CanConvertFrom(value.GetType()))
                     value = compareConverter.ConvertFrom(value);
-                else if (valueConvertor.CanConvertFrom(compareTo.GetType()))
-                    compareTo = valueConvertor.ConvertFrom(compareTo);
+                else if (valueConverter.CanConvertFrom(compareTo.GetType()))
+                    compareTo = valueConverter.ConvertFrom(compareTo);
             }
             catch (Exception e) when (e is ArgumentException or FormatException or NotSupportedException)
             {

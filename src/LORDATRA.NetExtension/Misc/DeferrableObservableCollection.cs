@@ -109,12 +109,12 @@ public sealed class DeferrableObservableCollection<T>
             OnCountChanged();
             OnPendingCountChanged();
 
-            var newCount = Count - list.Count;
+            var startingIndex = Count - list.Count;
             OnCollectionChanged(
                 new NotifyCollectionChangedEventArgs(
                     NotifyCollectionChangedAction.Add,
                     list,
-                    newCount));
+                    startingIndex));
         }
 
         CommitPendingExecuted?.Invoke(this, EventArgs.Empty);

@@ -170,9 +170,9 @@ public partial class EnumeratedArray<TEnum, TValue>
     {
         ResetToDefaults();
 
-        foreach (var variable in values)
+        foreach (var pair in values)
         {
-            this[variable.Key] = variable.Value;
+            this[pair.Key] = pair.Value;
         }
     }
 

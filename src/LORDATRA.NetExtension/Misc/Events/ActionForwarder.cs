@@ -62,13 +62,13 @@ internal static class ActionForwarder
         ilGenerator.Emit(OpCodes.Ldc_I4_0);
         ilGenerator.Emit(OpCodes.Ret);
 
-        ForwarderDelegate local = (ForwarderDelegate)dynamicMethod.CreateDelegate(
+        ForwarderDelegate newForwarder = (ForwarderDelegate)dynamicMethod.CreateDelegate(
             typeof(ForwarderDelegate)
         );
 
         lock (_forwarders)
-            _forwarders[method] = local;
+            _forwarders[method] = newForwarder;
 
-        return local;
+        return newForwarder;
     }
 }
