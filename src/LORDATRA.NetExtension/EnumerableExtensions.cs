@@ -579,7 +579,7 @@ namespace LORDATRA.NetExtension
 			var currentIndex = 0;
 			foreach (var par in sequence)
 			{
-				if ((par as object != null) && (maxIndex == -1 || comparer(par, maxValue) > 0))
+				if (par != null && (maxIndex == -1 || comparer(par, maxValue) > 0))
 				{
 					maxIndex = currentIndex;
 					maxValue = par;
@@ -613,7 +613,7 @@ namespace LORDATRA.NetExtension
 			var currentIndex = 0;
 			foreach (var par in sequence)
 			{
-				if ((par as object != null) && (minIndex == -1 || comparer(par, minValue) < 0))
+				if (par != null && (minIndex == -1 || comparer(par, minValue) < 0))
 				{
 					minIndex = currentIndex;
 					minValue = par;
@@ -976,7 +976,7 @@ namespace LORDATRA.NetExtension
 
 		public static decimal Sum<T>(this IEnumerable<T> source) where T : IConvertibleTo<decimal>
 		{
-			var sum = (decimal)0;
+			var sum = 0m;
 			foreach (var it in source)
 			{
 				sum += it.ConvertedValue;
@@ -988,7 +988,7 @@ namespace LORDATRA.NetExtension
 			Func<TSource, T> selector)
 			where T : IConvertibleTo<decimal>
 		{
-			var sum = (decimal)0;
+			var sum = 0m;
 			foreach (var it in source)
 			{
 				sum += selector(it).ConvertedValue;
@@ -1018,8 +1018,8 @@ namespace LORDATRA.NetExtension
 
 		public static decimal WeightedAverage<T>(this IEnumerable<T> source, Func<T, decimal> getValueFunc, Func<T, decimal> getWeightFunc)
 		{
-			var weightedSum = (decimal)0;
-			var sumOfWeights = (decimal)0;
+			var weightedSum = 0m;
+			var sumOfWeights = 0m;
 			foreach (var it in source)
 			{
 				var value = getValueFunc(it);

@@ -123,8 +123,8 @@ namespace LORDATRA.NetExtension
             ArgumentValidation.NotNull(srcObject, nameof(srcObject));
             ArgumentValidation.NotNull(dstObject, nameof(dstObject));
 
-            var srcProperties = srcObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty).ToArray();
-            var dstProperties = dstObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty).ToArray();
+            var srcProperties = srcObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.GetProperty);
+            var dstProperties = dstObject.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance | BindingFlags.SetProperty);
 
             foreach (var src in srcProperties)
             {

@@ -39,7 +39,7 @@ public abstract class BaseComparableDecoratorCore<TDecorator, TInnerValue> :
 
     public int CompareTo(TDecorator other)
     {
-        if ((object)other == null) return 1;
+        if (other is null) return 1;
 
         return CompareTo(other.InnerValue);
     }
@@ -75,7 +75,7 @@ public abstract class BaseComparableDecoratorCore<TDecorator, TInnerValue> :
         => LessThanOrEqualOperator(left, right);
 
     protected static bool LessThanOrEqualOperator(BaseComparableDecoratorCore<TDecorator, TInnerValue> left, TDecorator right) =>
-        left as object == null || left.CompareTo(right) <= 0;
+        left is null || left.CompareTo(right) <= 0;
 
     /// <summary>
     ///     Less or equal operator

@@ -70,7 +70,7 @@ namespace LORDATRA.NetExtension.Decorators
 
         public static implicit operator TInnerValue(BaseEquatableDecorator<TDecorator, TInnerValue> x)
         {
-            return (TInnerValue)x.InnerValue;
+            return x.InnerValue;
         }
 
         object ICloneable.Clone()

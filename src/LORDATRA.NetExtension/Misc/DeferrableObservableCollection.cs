@@ -451,7 +451,7 @@ public sealed class DeferrableObservableCollection<T>
     {
         lock (_addingDataLock)
         {
-            return index < _data.Count ? _data[index] : (object?)_addingData[index - _data.Count];
+            return index < _data.Count ? _data[index] : _addingData[index - _data.Count];
         }
     }
 

@@ -38,36 +38,28 @@ namespace LORDATRA.NetExtension.Misc
         {
             using var handle = ItemsBag.EnterRead();
 
-            var dictionary = handle.Object;
-
-            handler(dictionary);
+            handler(handle.Object);
         }
 
         public TRes LockForRead<TRes>(Func<IReadOnlyDictionary<TKey, T>, TRes> handler)
         {
             using var handle = ItemsBag.EnterRead();
 
-            var dictionary = handle.Object;
-
-            return handler(dictionary);
+            return handler(handle.Object);
         }
 
         public void LockForWrite(Action<Dictionary<TKey, T>> handler)
         {
             using var handle = ItemsBag.EnterWrite();
 
-            var dictionary = handle.Object;
-
-            handler(dictionary);
+            handler(handle.Object);
         }
 
         public TRes LockForWrite<TRes>(Func<Dictionary<TKey, T>, TRes> handler)
         {
             using var handle = ItemsBag.EnterWrite();
 
-            var dictionary = handle.Object;
-
-            return handler(dictionary);
+            return handler(handle.Object);
         }
 
         public override string ToString()

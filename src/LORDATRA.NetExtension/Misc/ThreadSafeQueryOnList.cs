@@ -34,36 +34,28 @@ namespace LORDATRA.NetExtension.Misc
         {
             using var handle = ItemsBag.EnterRead();
 
-            var list = handle.Object;
-
-            handler(list);
+            handler(handle.Object);
         }
 
         public void LockForRead(Action<IReadOnlyList<T>> handler)
         {
             using var handle = ItemsBag.EnterRead();
 
-            var list = handle.Object;
-
-            handler(list);
+            handler(handle.Object);
         }
 
         public void LockForWrite(Action<List<T>> handler)
         {
             using var handle = ItemsBag.EnterWrite();
 
-            var list = handle.Object;
-
-            handler(list);
+            handler(handle.Object);
         }
         
         public TRes LockForWrite<TRes>(Func<List<T>, TRes> handler)
         {
             using var handle = ItemsBag.EnterWrite();
 
-            var list = handle.Object;
-
-            return handler(list);
+            return handler(handle.Object);
         }
 
         public override string ToString()

@@ -60,26 +60,17 @@ namespace LORDATRA.NetExtension.Misc.Events
 
         private void AddInternal(EventHandler<TEventArgs> eh)
         {
-            var key = (Delegate) eh;
-            var value = CreateEventEntry(eh);
-            
-            AddEventEntry(key, value);
+            AddEventEntry(eh, CreateEventEntry(eh));
         }
 
         private void AddInternal(Action eh)
         {
-            var key = (Delegate) eh;
-            var value = CreateEventEntry(eh);
-            
-            AddEventEntry(key, value);
+            AddEventEntry(eh, CreateEventEntry(eh));
         }
 
         private void AddInternal(EventHandler eh)
         {
-            var key = (Delegate) eh;
-            var value = CreateEventEntry(eh);
-            
-            AddEventEntry(key, value);
+            AddEventEntry(eh, CreateEventEntry(eh));
         }
 
         private void AddEventEntry(Delegate d, IEventEntry entry)
