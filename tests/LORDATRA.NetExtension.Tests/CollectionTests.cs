@@ -20,7 +20,7 @@ public enum Sparse
 public class CollectionTests
 {
     [Fact]
-    public void Job13_ThreadSafeQueries()
+    public void ThreadSafeQueries()
     {
         var list = new ThreadSafeQueryOnList<int>(new[] { 1, 2 });
         Assert.Equal(2, list.Execute((IReadOnlyCollection<int> x) => x.Count));
@@ -60,7 +60,7 @@ public class CollectionTests
     }
 
     [Fact]
-    public void Job14_DeferrableObservableCollection()
+    public void DeferrableObservableCollection()
     {
         var collection = new DeferrableObservableCollection<string>();
         var log = new List<string>();
@@ -123,7 +123,7 @@ public class CollectionTests
     }
 
     [Fact]
-    public void Job15_EnumeratedArray()
+    public void EnumeratedArray()
     {
         var array = new EnumeratedArray<Compact, int>(key => (int)key * 10);
         Assert.Equal(new[] { 0, 10, 20 }, array);
@@ -178,7 +178,7 @@ public class CollectionTests
     }
 
     [Fact]
-    public void Job16_RepresentationCastCollection()
+    public void RepresentationCastCollection()
     {
         var source = new List<string> { "a", "b" };
         ICollection<object> view = new RepresentationCastCollection<object, string>(source);
@@ -225,7 +225,7 @@ public class CollectionTests
     }
 
     [Fact]
-    public void Job17_StoredNotifyingProperties()
+    public void StoredNotifyingProperties()
     {
         var storage = new MemoryStorage();
         var settings = new Settings(new InnerStorageContext(storage, "window"));

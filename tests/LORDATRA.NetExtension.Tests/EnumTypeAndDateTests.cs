@@ -31,7 +31,7 @@ public enum Level
 public class EnumTypeAndDateTests
 {
     [Fact]
-    public void Job07_Enums()
+    public void Enums()
     {
         Assert.Equal("Red colour", Color.Red.GetDisplayName());
         Assert.Equal("Green colour", Color.Green.GetDisplayName());
@@ -57,7 +57,7 @@ public class EnumTypeAndDateTests
     }
 
     [Fact]
-    public void Job08_TypesAndConversion()
+    public void TypesAndConversion()
     {
         Assert.True(typeof(List<int>).IsGenericInterface(typeof(IEnumerable<>), out var item));
         Assert.Equal(typeof(int), item);
@@ -118,7 +118,7 @@ public class EnumTypeAndDateTests
     }
 
     [Fact]
-    public void Job09_DatesAndTimeZones()
+    public void DatesAndTimeZones()
     {
         var moment = new DateTime(2024, 1, 15, 12, 30, 0);
         Assert.Equal(86400, new DateTime(1970, 1, 2).ToUnixTimeSeconds());

@@ -41,7 +41,7 @@ public class EventTests
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void Job12_Events(bool weak)
+    public void Events(bool weak)
     {
         StaticCalls.Clear();
         var ev = Create(weak);

@@ -48,7 +48,7 @@ public class RuntimeAndDecoratorTests
     }
 
     [Fact]
-    public void Job10_ExceptionsTasksLoggingAndDisposal()
+    public void ExceptionsTasksLoggingAndDisposal()
     {
         var inner = new InvalidOperationException("inner");
         Assert.Same(inner, new AggregateException(new AggregateException(inner)).SkipAggregateExceptions());
@@ -64,7 +64,7 @@ public class RuntimeAndDecoratorTests
         var lines = new List<string>();
         LogHelper.Initialize(lines.Add);
         LogHelper.WriteError("boom");
-        Assert.Matches(@"^\[LORDATRA.NetExtension.Tests\\RuntimeAndDecoratorTests.cs, \d+ \(Job10_ExceptionsTasksLoggingAndDisposal\), TID=\d+\] boom$", Assert.Single(lines));
+        Assert.Matches(@"^\[LORDATRA.NetExtension.Tests\\RuntimeAndDecoratorTests.cs, \d+ \(ExceptionsTasksLoggingAndDisposal\), TID=\d+\] boom$", Assert.Single(lines));
 
         var resource = new Resource();
         resource.Use();
@@ -112,7 +112,7 @@ public class RuntimeAndDecoratorTests
     }
 
     [Fact]
-    public void Job11_ValueDecorators()
+    public void ValueDecorators()
     {
         Distance one = new(1), two = new(2);
         Assert.True(one < two && one <= two && two > one && two >= one && one != two);

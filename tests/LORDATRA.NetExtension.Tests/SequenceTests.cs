@@ -9,7 +9,7 @@ public class SequenceTests
     private sealed record Item(int Id, string Name);
 
     [Fact]
-    public void Job06_SequencesAndLists()
+    public void SequencesAndLists()
     {
         var list = new List<int> { 5, 1, 4 };
         Assert.Equal(5, list.First());

@@ -8,7 +8,7 @@ namespace LORDATRA.NetExtension.Tests;
 public class StringsNumbersAndHashesTests
 {
     [Fact]
-    public void Job03_StringsPathsAndFiles()
+    public void StringsPathsAndFiles()
     {
         Assert.Equal("ab", "abc".Truncate(2));
         Assert.True("".IsNullOrEmpty());
@@ -47,7 +47,7 @@ public class StringsNumbersAndHashesTests
     }
 
     [Fact]
-    public void Job04_HashesAndIds()
+    public void HashesAndIds()
     {
         // MD5("abc") = 900150983cd24fb0d6963f7d28e17f72, in base64 "kAFQmDzST7DWlj99KOF/cg=="
         Assert.Equal("kAFQmDzST7DWlj99KOF_cg", MD5Helper.GetHashAsBase64String(Encoding.ASCII.GetBytes("abc")));
@@ -59,7 +59,7 @@ public class StringsNumbersAndHashesTests
     }
 
     [Fact]
-    public void Job05_Numbers()
+    public void Numbers()
     {
         Assert.Equal(1.0, double.NaN.MinWithNaN(1.0));
         Assert.Equal(2.0, 1.0.MaxWithNaN(2.0));

@@ -22,7 +22,7 @@ public class ValidationAndObjectTests
     }
 
     [Fact]
-    public void Job01_ArgumentValidation()
+    public void ArgumentValidation_PassesGoodArgumentsAndNamesTheBadOne()
     {
         string name = "x";
         Assert.Same(name, name.NotNull(nameof(name)));
@@ -102,7 +102,7 @@ public class ValidationAndObjectTests
     }
 
     [Fact]
-    public void Job02_NullAndObjectHelpers()
+    public void NullAndObjectHelpers()
     {
         int? n = 3;
         Assert.Equal(3, n.GetValueOrThrow());
