@@ -434,19 +434,19 @@ namespace LORDATRA.NetExtension
 			int defaultValue = 16
 		)
 		{
-			if (source is ICollection col)
+			if (source is ICollection collection)
 			{
-				return col.Count;
+				return collection.Count;
 			}
 
-			if (source is ICollection<T> col2)
+			if (source is ICollection<T> genericCollection)
 			{
-				return col2.Count;
+				return genericCollection.Count;
 			}
 
-			if (source is IReadOnlyCollection<T> col3)
+			if (source is IReadOnlyCollection<T> readOnlyCollection)
 			{
-				return col3.Count;
+				return readOnlyCollection.Count;
 			}
 
 			return defaultValue;
